@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 
 namespace QuaneRix.SurveyResponder.Client.Pages
 {
-    [Route("/code")]
     public partial class ContactCodeLandingPage : ComponentBase
     {
         private const string _skipRecaptchaStorageKey = "ShouldSkipRecaptcha";

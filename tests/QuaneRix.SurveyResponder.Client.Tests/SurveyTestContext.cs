@@ -1,0 +1,36 @@
+using Blazored.LocalStorage;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using QuaneRix.SurveyResponder.Shared.Services;
+using Radzen;
+using System.Collections.Generic;
+
+namespace QuaneRix.SurveyResponder.Client.Tests;
+
+/// <summary>The client's services as Program registers them, with the back end and the browser's JS doubled.</summary>
+public abstract class SurveyTestContext : BunitContext
+{
+    protected FakeBackEnd BackEnd { get; } = new();
+
+    protected SurveyTestContext()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        Services.AddSingleton<ISurveyService>(BackEnd);
+        Services.AddSingleton<IContactCodeService>(BackEnd);
+        Services.AddSingleton<IContentService>(BackEnd);
+        Services.AddSingleton<IPreviewService>(BackEnd);
+        Services.AddBlazoredLocalStorage();
+        Services.AddRadzenComponents();
+        Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+        {
+            ["reCAPTCHAUrl"] = "recaptcha/api.js", ["reCAPTCHASiteKey"] = "site-key"
+        }).Build());
+    }
+
+    protected string CurrentUri => Services.GetRequiredService<NavigationManager>().Uri;
+
+    /// <summary>The flag that the access code page leaves for the survey page.</summary>
+    protected void SetSkipRecaptchaFlag() => JSInterop.Setup<string>("localStorage.getItem", "ShouldSkipRecaptcha").SetResult("true");
+}
