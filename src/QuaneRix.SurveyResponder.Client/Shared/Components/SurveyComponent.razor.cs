@@ -75,7 +75,7 @@ namespace QuaneRix.SurveyResponder.Client.Shared.Components
         public IConfiguration Configuration { get; set; }
 
         public List<State> AvailableStates { get; set; } = new List<State>();
-        public List<State> FilteredStates { get; set; }
+        public List<State> FilteredStates { get; set; } = new List<State>();
 
         protected override async Task OnInitializedAsync()
         {
@@ -91,7 +91,7 @@ namespace QuaneRix.SurveyResponder.Client.Shared.Components
                 //Remove the item
                 await LocalStorageService.RemoveItemAsync(_skipRecaptchaStorageKey);
                 //Automatically load the survey
-                await LoadSurvey();
+                await ReCAPTCHASuccess();
             }
 
             _isSurveyPreview = CampaignId.HasValue;
@@ -155,6 +155,13 @@ namespace QuaneRix.SurveyResponder.Client.Shared.Components
                 builder.AddAttribute(16, "class", "sr-survey__form");
                 builder.AddAttribute(17, "ChildContent", (RenderFragment<EditContext>)(context => BuildSurveyForm));
                 builder.CloseComponent();
+                foreach (var message in ErrorMessages)
+                {
+                    builder.OpenElement(36, "p");
+                    builder.AddAttribute(37, "class", "sr-survey__validation-message");
+                    builder.AddContent(38, (MarkupString)message);
+                    builder.CloseElement();
+                }
                 builder.CloseElement();
                 builder.OpenComponent<DisplayContent>(18);
                 builder.AddAttribute(19, "SurveyId", _surveyData.SurveyId);

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
 
 namespace QuaneRix.SurveyResponder.Shared.ViewModels.Campaigns.Surveys;
 
-public class SurveyQuestion
+public class SurveyQuestion : IValidatableObject
 {
     public int SurveyQuestionId { get; set; }
     public int SurveyQuestionVersionId { get; set; }
@@ -20,4 +22,15 @@ public class SurveyQuestion
     public int SliderMax { get; set; }
     public List<SurveyQuestionAnswer> SurveyAnswers { get; set; } = new List<SurveyQuestionAnswer>();
     public SurveyAnswer SurveyAnswer { get; set; }
+
+    /// <summary>A required question needs an answer; a required CheckBox question at least one box selected.</summary>
+    public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
+    {
+        var unanswered = SurveyAnswer == null
+            || (QuestionType == nameof(Enums.QuestionType.CheckBox) && !SurveyAnswer.CheckBoxAnswers.Any(a => a.IsSelected));
+        if (IsRequired && unanswered)
+        {
+            yield return new ValidationResult("Answer is required.", new[] { nameof(SurveyAnswer) });
+        }
+    }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
 
 namespace QuaneRix.SurveyResponder.Shared.ViewModels.Campaigns.Surveys;
@@ -16,6 +17,8 @@ public class SurveyViewModel
     public string SurveyLabel { get; set; }
     public string SurveyHeading { get; set; }
     public bool IsMultiPage { get; set; }
+    [ValidateComplexType]
     public SurveyContact SurveyContact { get; set; }
+    [ValidateComplexType]
     public List<SurveyQuestion> SurveyQuestions { get; set; } = new List<SurveyQuestion>();
 }
