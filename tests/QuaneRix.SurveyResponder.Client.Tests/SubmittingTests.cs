@@ -1,0 +1,84 @@
+using Bunit;
+using System.Linq;
+using System.Threading.Tasks;
+using QuaneRix.SurveyResponder.Client.Shared.Components;
+using Xunit;
+
+namespace QuaneRix.SurveyResponder.Client.Tests;
+
+public class SubmittingTests : SurveyTestContext
+{
+    /// <summary>Answers the required questions 1, 3 and 4 of the fake back end's survey.</summary>
+    public static async Task AnswerRequiredQuestions(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> cut)
+    {
+        await cut.Find("#question-1 input").ChangeAsync(new() { Value = "Buyer" });
+        await cut.Find("#question-3 input[value='11']").ChangeAsync(new() { Value = "11" });
+        await cut.Find("#question-4 input[value='21']").ChangeAsync(new() { Value = true });
+    }
+
+    private IRenderedComponent<SurveyComponent> RenderSurvey()
+    {
+        SetSkipRecaptchaFlag();
+        var cut = Render<SurveyComponent>(p => p.Add(c => c.DocumentQueueId, FakeBackEnd.DocumentId));
+        cut.WaitForElement("#question-1");
+        return cut;
+    }
+
+    [Fact]
+    public async Task AnUnansweredRequiredQuestionKeepsTheFormAndScrollsToIt()
+    {
+        var cut = RenderSurvey();
+        await cut.Find("#question-1 input").ChangeAsync(new() { Value = "Buyer" });
+        await cut.Find("#question-2 textarea").ChangeAsync(new() { Value = "None" });
+
+        await cut.Find("button[type=submit]").ClickAsync();
+        await cut.Find("form").SubmitAsync();
+
+        Assert.Equal("3", JSInterop.VerifyInvoke("window.interopFunctions.scrollToQuestion").Arguments[0]);
+        Assert.Equal("Answer is required.", cut.Find("#question-3 .validation-message").TextContent);
+        Assert.Equal("Answer is required.", cut.Find("#question-4 .validation-message").TextContent);
+        Assert.Empty(cut.FindAll("#question-2 .validation-message"));
+        Assert.Null(BackEnd.Completed);
+    }
+
+    [Fact]
+    public async Task AnEmptyRequiredContactFieldKeepsTheForm()
+    {
+        var cut = RenderSurvey();
+        await AnswerRequiredQuestions(cut);
+
+        await cut.Find(".sr-survey__contact-form input[value='Buyer']").ChangeAsync(new() { Value = "" });
+        await cut.Find("form").SubmitAsync();
+
+        Assert.Equal("The JobTitle field is required.", cut.Find(".sr-survey__contact-form .validation-message").TextContent);
+        Assert.Null(BackEnd.Completed);
+    }
+
+    [Fact]
+    public async Task ACompleteFormIsSentWithItsAnswersAndContactThenThanks()
+    {
+        var cut = RenderSurvey();
+        await AnswerRequiredQuestions(cut);
+
+        await cut.Find("form").SubmitAsync();
+
+        Assert.Equal(77, BackEnd.Completed.SurveyHistoryId);
+        Assert.Equal("Buyer", BackEnd.Completed.SurveyQuestions[0].SurveyAnswer.TextAnswer.AnswerText);
+        Assert.Equal("555-0101", BackEnd.Completed.SurveyContact.Phone);
+        Assert.EndsWith("/surveys/101/thank-you", CurrentUri);
+    }
+
+    [Fact]
+    public async Task ABackEndFailureShowsTheOopsMessage()
+    {
+        BackEnd.CompleteSucceeds = false;
+        var cut = RenderSurvey();
+        await AnswerRequiredQuestions(cut);
+
+        await cut.Find("form").SubmitAsync();
+
+        Assert.StartsWith("Oops!", cut.Find(".sr-survey__validation-message").TextContent);
+        Assert.EndsWith("/", CurrentUri);
+        cut.Find("button[type=submit]");
+    }
+}
