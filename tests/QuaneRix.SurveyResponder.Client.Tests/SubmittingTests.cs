@@ -8,14 +8,6 @@ namespace QuaneRix.SurveyResponder.Client.Tests;
 
 public class SubmittingTests : SurveyTestContext
 {
-    /// <summary>Answers the required questions 1, 3 and 4 of the fake back end's survey.</summary>
-    public static async Task AnswerRequiredQuestions(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> cut)
-    {
-        await cut.Find("#question-1 input").ChangeAsync(new() { Value = "Buyer" });
-        await cut.Find("#question-3 input[value='11']").ChangeAsync(new() { Value = "11" });
-        await cut.Find("#question-4 input[value='21']").ChangeAsync(new() { Value = true });
-    }
-
     private IRenderedComponent<SurveyComponent> RenderSurvey()
     {
         SetSkipRecaptchaFlag();

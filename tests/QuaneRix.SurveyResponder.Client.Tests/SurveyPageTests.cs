@@ -67,7 +67,7 @@ public class SurveyPageTests : SurveyTestContext
         JSInterop.VerifyNotInvoke("window.interopFunctions.reCAPTCHA.init");
         Assert.Equal(0, BackEnd.BeginCalls);
 
-        await SubmittingTests.AnswerRequiredQuestions(cut);
+        await AnswerRequiredQuestions(cut);
         await cut.Find("form").SubmitAsync();
 
         Assert.EndsWith("/surveys/101/thank-you", CurrentUri);

@@ -6,6 +6,7 @@ using Microsoft.Extensions.DependencyInjection;
 using QuaneRix.SurveyResponder.Shared.Services;
 using Radzen;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace QuaneRix.SurveyResponder.Client.Tests;
 
@@ -33,4 +34,12 @@ public abstract class SurveyTestContext : BunitContext
 
     /// <summary>The flag that the access code page leaves for the survey page.</summary>
     protected void SetSkipRecaptchaFlag() => JSInterop.Setup<string>("localStorage.getItem", "ShouldSkipRecaptcha").SetResult("true");
+
+    /// <summary>Answers the required questions 1, 3 and 4 of the fake back end's survey.</summary>
+    protected static async Task AnswerRequiredQuestions(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> cut)
+    {
+        await cut.Find("#question-1 input").ChangeAsync(new() { Value = "Buyer" });
+        await cut.Find("#question-3 input[value='11']").ChangeAsync(new() { Value = "11" });
+        await cut.Find("#question-4 input[value='21']").ChangeAsync(new() { Value = true });
+    }
 }
