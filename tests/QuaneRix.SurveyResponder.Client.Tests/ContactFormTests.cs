@@ -1,6 +1,5 @@
 using Bunit;
 using Microsoft.AspNetCore.Components.Web;
-using QuaneRix.SurveyResponder.Client.Shared.Components;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
@@ -12,9 +11,7 @@ public class ContactFormTests : SurveyTestContext
     [Fact]
     public async Task TheContactIsShownAndTheCountryDecidesHowTheStateIsEntered()
     {
-        SetSkipRecaptchaFlag();
-        var cut = Render<SurveyComponent>(p => p.Add(c => c.DocumentQueueId, FakeBackEnd.DocumentId));
-        cut.WaitForElement(".sr-survey__contact-form");
+        var cut = RenderSurveyWithSkipFlag();
 
         var readOnly = cut.FindAll(".sr-survey__contact-form input.sr-question__textbox[readonly]").Select(i => i.GetAttribute("name").Split('.').Last());
         Assert.Equal(new[] { "FirstName", "LastName", "CompanyName", "Email" }, readOnly);

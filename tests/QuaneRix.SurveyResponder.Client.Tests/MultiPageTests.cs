@@ -1,5 +1,4 @@
 using Bunit;
-using QuaneRix.SurveyResponder.Client.Shared.Components;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -12,9 +11,7 @@ public class MultiPageTests : SurveyTestContext
     {
         BackEnd.Survey.IsMultiPage = true;
         BackEnd.Survey.SurveyQuestions = new() { FakeBackEnd.Question(1, "Text", isRequired: true), FakeBackEnd.Question(2, "TextArea", page: 2) };
-        SetSkipRecaptchaFlag();
-        var cut = Render<SurveyComponent>(p => p.Add(c => c.DocumentQueueId, FakeBackEnd.DocumentId));
-        cut.WaitForElement("#question-1");
+        var cut = RenderSurveyWithSkipFlag();
         Assert.Empty(cut.FindAll(".sr-survey__contact-form"));
 
         await cut.Find("button.btn-primary").ClickAsync(new());

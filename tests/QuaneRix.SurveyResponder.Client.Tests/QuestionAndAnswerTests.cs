@@ -2,25 +2,16 @@ using Bunit;
 using Microsoft.AspNetCore.Components.Web;
 using System.Linq;
 using System.Threading.Tasks;
-using QuaneRix.SurveyResponder.Client.Shared.Components;
 using Xunit;
 
 namespace QuaneRix.SurveyResponder.Client.Tests;
 
 public class QuestionAndAnswerTests : SurveyTestContext
 {
-    private IRenderedComponent<SurveyComponent> RenderSurvey()
-    {
-        SetSkipRecaptchaFlag();
-        var cut = Render<SurveyComponent>(p => p.Add(c => c.DocumentQueueId, FakeBackEnd.DocumentId));
-        cut.WaitForElement("#question-7");
-        return cut;
-    }
-
     [Fact]
     public void EachQuestionTypeGetsItsOwnAnswerControl()
     {
-        var cut = RenderSurvey();
+        var cut = RenderSurveyWithSkipFlag();
 
         Assert.Single(cut.FindAll("#question-1 input.sr-question__textbox"));
         Assert.Single(cut.FindAll("#question-2 textarea"));
@@ -34,7 +25,7 @@ public class QuestionAndAnswerTests : SurveyTestContext
     [Fact]
     public async Task EachQuestionTypeRecordsItsAnswerOnTheQuestion()
     {
-        var cut = RenderSurvey();
+        var cut = RenderSurveyWithSkipFlag();
         var questions = BackEnd.Survey.SurveyQuestions;
 
         await cut.Find("#question-1 input").ChangeAsync(new() { Value = "Buyer" });
@@ -64,7 +55,7 @@ public class QuestionAndAnswerTests : SurveyTestContext
     public async Task ACheckBoxRefusesASelectionPastItsMaximumWhenTheBrowserSaysSo()
     {
         JSInterop.Setup<bool>("window.interopFunctions.checkSelectionLimit", i => (int)i.Arguments[2] == 23).SetResult(true);
-        var cut = RenderSurvey();
+        var cut = RenderSurveyWithSkipFlag();
 
         await cut.Find("#question-4 input[value='21']").ChangeAsync(new() { Value = true });
         await cut.Find("#question-4 input[value='22']").ChangeAsync(new() { Value = true });

@@ -1,25 +1,15 @@
 using Bunit;
-using System.Linq;
 using System.Threading.Tasks;
-using QuaneRix.SurveyResponder.Client.Shared.Components;
 using Xunit;
 
 namespace QuaneRix.SurveyResponder.Client.Tests;
 
 public class SubmittingTests : SurveyTestContext
 {
-    private IRenderedComponent<SurveyComponent> RenderSurvey()
-    {
-        SetSkipRecaptchaFlag();
-        var cut = Render<SurveyComponent>(p => p.Add(c => c.DocumentQueueId, FakeBackEnd.DocumentId));
-        cut.WaitForElement("#question-1");
-        return cut;
-    }
-
     [Fact]
     public async Task AnUnansweredRequiredQuestionKeepsTheFormAndScrollsToIt()
     {
-        var cut = RenderSurvey();
+        var cut = RenderSurveyWithSkipFlag();
         await cut.Find("#question-1 input").ChangeAsync(new() { Value = "Buyer" });
         await cut.Find("#question-2 textarea").ChangeAsync(new() { Value = "None" });
 
@@ -36,7 +26,7 @@ public class SubmittingTests : SurveyTestContext
     [Fact]
     public async Task AnEmptyRequiredContactFieldKeepsTheForm()
     {
-        var cut = RenderSurvey();
+        var cut = RenderSurveyWithSkipFlag();
         await AnswerRequiredQuestions(cut);
 
         await cut.Find(".sr-survey__contact-form input[value='Buyer']").ChangeAsync(new() { Value = "" });
@@ -49,7 +39,7 @@ public class SubmittingTests : SurveyTestContext
     [Fact]
     public async Task ACompleteFormIsSentWithItsAnswersAndContactThenThanks()
     {
-        var cut = RenderSurvey();
+        var cut = RenderSurveyWithSkipFlag();
         await AnswerRequiredQuestions(cut);
 
         await cut.Find("form").SubmitAsync();
@@ -64,7 +54,7 @@ public class SubmittingTests : SurveyTestContext
     public async Task ABackEndFailureShowsTheOopsMessage()
     {
         BackEnd.CompleteSucceeds = false;
-        var cut = RenderSurvey();
+        var cut = RenderSurveyWithSkipFlag();
         await AnswerRequiredQuestions(cut);
 
         await cut.Find("form").SubmitAsync();

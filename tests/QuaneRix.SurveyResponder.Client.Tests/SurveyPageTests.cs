@@ -45,13 +45,11 @@ public class SurveyPageTests : SurveyTestContext
     [Fact]
     public void WithTheSkipFlagTheSurveyLoadsAtOnceAndASurveyBegunBeforeIsNotBegunAgain()
     {
-        SetSkipRecaptchaFlag();
         BackEnd.Survey.SurveyHistoryId = 5;
         BackEnd.Survey.SdtSurveyId = 6;
 
-        var cut = Render<SurveyComponent>(p => p.Add(c => c.DocumentQueueId, FakeBackEnd.DocumentId));
+        var cut = RenderSurveyWithSkipFlag();
 
-        cut.WaitForElement("#question-1");
         Assert.Empty(cut.FindAll("#recaptcha_placeholder"));
         Assert.Equal("ShouldSkipRecaptcha", JSInterop.VerifyInvoke("localStorage.removeItem").Arguments[0]);
         Assert.Equal(0, BackEnd.BeginCalls);

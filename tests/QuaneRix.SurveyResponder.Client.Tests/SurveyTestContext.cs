@@ -3,6 +3,7 @@ using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using QuaneRix.SurveyResponder.Client.Shared.Components;
 using QuaneRix.SurveyResponder.Shared.Services;
 using Radzen;
 using System.Collections.Generic;
@@ -32,8 +33,14 @@ public abstract class SurveyTestContext : BunitContext
 
     protected string CurrentUri => Services.GetRequiredService<NavigationManager>().Uri;
 
-    /// <summary>The flag that the access code page leaves for the survey page.</summary>
-    protected void SetSkipRecaptchaFlag() => JSInterop.Setup<string>("localStorage.getItem", "ShouldSkipRecaptcha").SetResult("true");
+    /// <summary>The survey page as it opens coming from the access code page, which left the skip flag.</summary>
+    protected IRenderedComponent<SurveyComponent> RenderSurveyWithSkipFlag()
+    {
+        JSInterop.Setup<string>("localStorage.getItem", "ShouldSkipRecaptcha").SetResult("true");
+        var cut = Render<SurveyComponent>(p => p.Add(c => c.DocumentQueueId, FakeBackEnd.DocumentId));
+        cut.WaitForElement("#question-1");
+        return cut;
+    }
 
     /// <summary>Answers the required questions 1, 3 and 4 of the fake back end's survey.</summary>
     protected static async Task AnswerRequiredQuestions(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> cut)
