@@ -7,11 +7,10 @@ namespace QuaneRix.SurveyResponder.Client.Tests;
 public class SubmittingTests : SurveyTestContext
 {
     [Fact]
-    public async Task AnUnansweredRequiredQuestionKeepsTheFormAndScrollsToIt()
+    public async Task AnUnansweredRequiredQuestionKeepsTheFormAndScrollsToItPastOptionalOnes()
     {
         var cut = RenderSurveyWithSkipFlag();
         await cut.Find("#question-1 input").ChangeAsync(new() { Value = "Buyer" });
-        await cut.Find("#question-2 textarea").ChangeAsync(new() { Value = "None" });
 
         await cut.Find("button[type=submit]").ClickAsync();
         await cut.Find("form").SubmitAsync();

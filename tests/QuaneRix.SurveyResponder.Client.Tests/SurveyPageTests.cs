@@ -10,7 +10,7 @@ namespace QuaneRix.SurveyResponder.Client.Tests;
 public class SurveyPageTests : SurveyTestContext
 {
     [Fact]
-    public async Task AfterVerificationTheSurveyLoadsIsBegunOnceAndShowsAllItsParts()
+    public async Task AfterARefusedTokenTheReCaptchaStaysAndAfterVerificationTheSurveyLoadsIsBegunOnceAndShowsAllItsParts()
     {
         var cut = Render<Survey>(p => p.Add(c => c.DocumentQueueId, FakeBackEnd.DocumentId));
         Assert.Contains("Header of the document", cut.Find(".sr-survey-header").TextContent);
@@ -19,6 +19,8 @@ public class SurveyPageTests : SurveyTestContext
         JSInterop.VerifyInvoke("window.interopFunctions.reCAPTCHA.init");
 
         var survey = cut.FindComponent<SurveyComponent>();
+        Assert.Equal(new[] { "Not verified." }, await cut.InvokeAsync(() => survey.Instance.VerifyReCAPTCHAToken("refused")));
+        cut.Find("#recaptcha_placeholder");
         await cut.InvokeAsync(() => survey.Instance.VerifyReCAPTCHAToken(FakeBackEnd.GoodToken));
 
         Assert.Equal(1, BackEnd.BeginCalls);

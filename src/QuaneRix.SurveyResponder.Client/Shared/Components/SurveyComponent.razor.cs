@@ -98,7 +98,7 @@ namespace QuaneRix.SurveyResponder.Client.Shared.Components
 
             if (_isSurveyPreview)
             {
-                await LoadPreview();
+                await ReCAPTCHASuccess();
             }
 
             AvailableStates = await SurveyService.GetStatesListAsync();
@@ -595,10 +595,10 @@ namespace QuaneRix.SurveyResponder.Client.Shared.Components
 
         private async Task MoveToUnanswered()
         {
-            // First check if there are unanswered questions. For required CheckBox questions, treat
+            // First check if there are unanswered required questions. For required CheckBox questions, treat
             // unchecked boxes as unanswered.
             var unansweredRequired = _surveyData.SurveyQuestions
-                                        .Where(q => q.SurveyAnswer is null
+                                        .Where(q => (q.SurveyAnswer is null && q.IsRequired)
                                         || (q.QuestionType == nameof(QuestionType.CheckBox)
                                             && q.SurveyAnswer.CheckBoxAnswers.All(x => x.IsSelected == false)
                                             && q.IsRequired == true))
@@ -608,9 +608,9 @@ namespace QuaneRix.SurveyResponder.Client.Shared.Components
             {
                 int firstUnansweredRequired = _surveyData.SurveyQuestions
                                     .OrderBy(q => q.DisplayOrder)
-                                    .Where(q => q.SurveyAnswer is null ||
+                                    .Where(q => q.IsRequired && (q.SurveyAnswer is null ||
                                         (q.QuestionType == nameof(QuestionType.CheckBox)
-                                        && q.SurveyAnswer.CheckBoxAnswers.All(x => x.IsSelected == false)))
+                                        && q.SurveyAnswer.CheckBoxAnswers.All(x => x.IsSelected == false))))
                                     .Select(q => q.DisplayOrder)
                                     .OrderBy(q => q)
                                     .FirstOrDefault();
@@ -683,7 +683,7 @@ namespace QuaneRix.SurveyResponder.Client.Shared.Components
             DisplayError = false;
 
             bool allRequiredQuestionsAnswered = IndexKeys.ElementAt(CurrentIndex).Value
-                    .All(q => q.SurveyAnswer is not null);
+                    .All(q => !q.IsRequired || q.SurveyAnswer is not null);
 
             if (allRequiredQuestionsAnswered)
             {
@@ -713,6 +713,8 @@ namespace QuaneRix.SurveyResponder.Client.Shared.Components
                 return new List<string> { "Verification successful." };
             }
 
+            _isLoading = false;
+            await InvokeAsync(StateHasChanged);
             return verifyResult.Messages;
         }
 

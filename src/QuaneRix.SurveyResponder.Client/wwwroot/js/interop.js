@@ -32,7 +32,12 @@ window.interopFunctions = {
                 sitekey: siteKey,
                 callback: function (token) {
                     dotNetObject.invokeMethodAsync('VerifyReCAPTCHAToken', token).then(function (result) {
-                        messages.textContent = (result || []).join(' ');
+                        // A refused token redraws the page's placeholder: draw the widget there again to retry.
+                        window.interopFunctions.reCAPTCHA.render(dotNetObject, siteKey);
+                        const shown = document.querySelector('#recaptcha_placeholder .sr-survey__recaptcha-messages');
+                        if (shown) {
+                            shown.textContent = (result || []).join(' ');
+                        }
                     });
                 }
             });
