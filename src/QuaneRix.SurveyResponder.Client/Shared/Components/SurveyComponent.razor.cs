@@ -508,10 +508,10 @@ namespace QuaneRix.SurveyResponder.Client.Shared.Components
 
             }
 
-            var country = _surveyData.SurveyContact;
+            var contact = _surveyData.SurveyContact;
 
-            var match = country.AvailableCountries
-                       .SingleOrDefault( c => c.Abbreviation == country.Country);
+            var match = contact.AvailableCountries
+                       .SingleOrDefault( c => c.Abbreviation == contact.Country);
 
             _isLoading = false;
             
